@@ -10,6 +10,9 @@ using System.Windows.Forms;
 using GermanyRainRadar;
 using Xunit;
 
+// The forms that these tests show are open to every thread's tests, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // Each test runs the stand-in for www.wetterspiegel.de on a free port, serving a folder of its own.
 public class GermanyRainRadarTests : IDisposable
 {
@@ -38,7 +41,22 @@ public class GermanyRainRadarTests : IDisposable
 
     static void WaitFor(Func<bool> done)
     {
-        for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(100);
+        for (int i = 0; i < 100 && !done(); i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(100);
+        }
+    }
+
+    // Shows the control in a form as the host does, with the check on calls from other threads that
+    // .NET makes under a debugger.
+    static Form Host(IViewer viewer)
+    {
+        Control.CheckForIllegalCrossThreadCalls = true;
+        var form = new Form { ClientSize = viewer.Size };
+        form.Controls.Add(viewer);
+        form.Show();
+        return form;
     }
 
     void Serve(string name, Color color, ImageFormat format)
@@ -59,6 +77,7 @@ public class GermanyRainRadarTests : IDisposable
         Serve("karten/radarhintergrund.jpg", Color.FromArgb(200, 120, 40), ImageFormat.Jpeg);
         Serve("animgif/anim_radar_deutschland_3.gif", Color.Blue, ImageFormat.Gif);
         using (var viewer = new IViewer())
+        using (Host(viewer))
         {
             var picture = (PictureBox)viewer.Controls[0];
             WaitFor(() => picture.Image != null);
@@ -74,6 +93,7 @@ public class GermanyRainRadarTests : IDisposable
     {
         Serve("karten/radarhintergrund.jpg", Color.White, ImageFormat.Jpeg);
         using (var viewer = new IViewer())
+        using (Host(viewer))
         {
             var picture = (PictureBox)viewer.Controls[0];
             WaitFor(() => log.Contains(" 404 "));

@@ -27,25 +27,27 @@ namespace RalraVan
             string filename,
             string fileExtension)
         {
-            SaveFileDialog saveDialog = new SaveFileDialog();
-            // The setter throws ArgumentException unless the filter is description|pattern pairs
-            // separated by '|', so a malformed string from the caller fails here, before any
-            // dialog appears.
-            saveDialog.Filter = fileTypeFilter;
-            saveDialog.InitialDirectory = directory;
-            saveDialog.FileName = filename;
-            // This is appended when the user types a name without an extension.
-            saveDialog.DefaultExt = fileExtension;
-
-            // Any result other than OK, including closing the window, is treated as cancel.
-            if(saveDialog.ShowDialog() == DialogResult.OK)
+            using (SaveFileDialog saveDialog = new SaveFileDialog())
             {
-                // After OK this holds the full path, not just the typed name.
-                return saveDialog.FileName;
-            }
+                // The setter throws ArgumentException unless the filter is description|pattern pairs
+                // separated by '|', so a malformed string from the caller fails here, before any
+                // dialog appears.
+                saveDialog.Filter = fileTypeFilter;
+                saveDialog.InitialDirectory = directory;
+                saveDialog.FileName = filename;
+                // This is appended when the user types a name without an extension.
+                saveDialog.DefaultExt = fileExtension;
 
-            // Return null for cancel.
-            return null;
+                // Any result other than OK, including closing the window, is treated as cancel.
+                if(saveDialog.ShowDialog() == DialogResult.OK)
+                {
+                    // After OK this holds the full path, not just the typed name.
+                    return saveDialog.FileName;
+                }
+
+                // Return null for cancel.
+                return null;
+            }
         }
     }
 }

@@ -51,15 +51,17 @@ namespace GermanyRainRadar {
 
         /// <summary>
         /// Polls every 100 ms and fetches only once the next update time has passed, so one fetch
-        /// runs at start and then at most one per 15 minutes. The loop ends only when _run goes
-        /// false.
+        /// runs once the control has its window and then at most one per 15 minutes. The loop ends
+        /// only when _run goes false.
         /// </summary>
         void _worker_DoWork(object sender, DoWorkEventArgs e) {
             while (_run) {
-                if (DateTime.Now > _nextUpdate) {
+                // Waits for the window handle, which Invoke needs to show the images on the UI thread.
+                if ((DateTime.Now > _nextUpdate) && IsHandleCreated) {
+                    Image back = null, rain = null;
                     try {
-                        Image back = GetImageFromUrl(_back);
-                        Image rain = GetImageFromUrl(_rain);
+                        back = GetImageFromUrl(_back);
+                        rain = GetImageFromUrl(_rain);
                         // Both images are replaced together or not at all, so the map and overlay
                         // shown are always from the same fetch.
                         if ((back != null) && (rain != null)) {
@@ -68,11 +70,21 @@ namespace GermanyRainRadar {
                                 // opacity, darkening it so the rain overlay stands out.
                                 gr.FillRectangle(_FillBrush, 0, 0, back.Width, back.Height);
                             }
-                            pbImage.BackgroundImage = back;
-                            pbImage.Image = rain;
+                            // Controls may only be changed on the thread that created them.
+                            Invoke((MethodInvoker)delegate {
+                                Image oldBack = pbImage.BackgroundImage, oldRain = pbImage.Image;
+                                pbImage.BackgroundImage = back;
+                                pbImage.Image = rain;
+                                oldBack?.Dispose();
+                                oldRain?.Dispose();
+                            });
+                            back = rain = null;
                         }
                     } catch {
                     }
+                    // Releases an image that was fetched but not shown.
+                    back?.Dispose();
+                    rain?.Dispose();
                     // Set after the try block, so a failed download also waits the full interval
                     // before the next attempt.
                     _nextUpdate = DateTime.Now.AddMinutes(_updateInterval);
@@ -90,7 +102,11 @@ namespace GermanyRainRadar {
                 if (response.ContentLength > 0) {
                     Stream st = response.GetResponseStream();
                     if (st != null) {
-                        Image image = Image.FromStream(st);
+                        // The image reads its stream for as long as it lives, so it gets a copy that
+                        // stays open when the response is closed.
+                        var copy = new MemoryStream();
+                        st.CopyTo(copy);
+                        Image image = Image.FromStream(copy);
                         if (image.Width > 0) {
                             retImage = image;
                         }
